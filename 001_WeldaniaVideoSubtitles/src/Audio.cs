@@ -78,7 +78,7 @@ namespace Weldania.Video.Subtitles
 
 
             int CArr = 0;
-            int SampleTotal = 0;
+            long SampleTotal = 0;
 
             // At 48000 Hz, 2 channels and samplingRate 10, this is 9600 values per entry. If
             // sampleRate * channels is below samplingRate this is zero, and every value then
@@ -96,8 +96,6 @@ namespace Weldania.Video.Subtitles
 
                 for (int i = 0; i < len; i++, aPtr++)
                 {
-                    // An int running total of |short| values holds up to about 65000 values at
-                    // full scale before it wraps.
                     SampleTotal += Math.Abs((int)*aPtr);
                     
                     CArr++;
@@ -105,7 +103,7 @@ namespace Weldania.Video.Subtitles
                     // stays in SampleTotal.
                     if (CArr >= SampleTarget)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                         CArr = 0;
                         SampleTotal = 0;
                         SampleCount++;
@@ -121,7 +119,7 @@ namespace Weldania.Video.Subtitles
                     // samplingRate zeros.
                     for (int i=SampleCount; i<samplingRate; i++)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                     }
                 }
 
@@ -139,7 +137,7 @@ namespace Weldania.Video.Subtitles
             {
                 int len = (int)buff.Length;
                 int CArr = 0;
-                int SampleTotal = 0;
+                long SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
                 int SampleCount = 0;
                 short* aPtr = (short*)b;
@@ -151,7 +149,7 @@ namespace Weldania.Video.Subtitles
                     CArr++;
                     if (CArr >= SampleTarget)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                         CArr = 0;
                         SampleTotal = 0;
                         SampleCount++;
@@ -163,7 +161,7 @@ namespace Weldania.Video.Subtitles
                 {
                     for (int i = SampleCount; i < samplingRate; i++)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                     }
                 }
 
@@ -318,9 +316,8 @@ namespace Weldania.Video.Subtitles
                     short val = 0;
                     for (Int24* start = (Int24*)b; start < End; start++)
                     {
-                        // The cast to short keeps only the low 16 bits of the 24-bit value, not a
-                        // scaled-down sample.
-                        val = (short)start->GetVal();
+                        // The top 16 bits of the 24-bit value.
+                        val = (short)(start->GetVal() >> 8);
                         pcm.Add(val);
                     }
                 }
@@ -331,8 +328,8 @@ namespace Weldania.Video.Subtitles
                     int val = 0;
                     for (Int24* start = (Int24*)b; start < End; start += 2)
                     {
-                        // Each channel is cast to short before the sum, as in the mono branch.
-                        val = (short)start->GetVal() + (short)start[1].GetVal();
+                        // Each channel is scaled to 16 bits before the sum, as in the mono branch.
+                        val = (start->GetVal() >> 8) + (start[1].GetVal() >> 8);
                         pcm.Add((short)(val >> 1));
                     }
                 }
@@ -346,9 +343,7 @@ namespace Weldania.Video.Subtitles
                         val = 0;
                         for (int i = 0; i < channels; i++)
                         {
-                            // The sum of full 24-bit values times mod can exceed the int range
-                            // before the shift when there are several loud channels.
-                            val += start[i].GetVal();
+                            val += start[i].GetVal() >> 8;
                         }
                         pcm.Add((short)((val * mod)>>10));
 
@@ -390,9 +385,8 @@ namespace Weldania.Video.Subtitles
 
                 for (int i = 0; i < len; i++, aPtr++)
                 {
-                    // Math.Abs throws OverflowException on int.MinValue, so a buffer that holds
-                    // that value stops the pass.
-                    SampleTotal += Math.Abs(*aPtr);
+                    // Read as long, so int.MinValue counts as full scale instead of throwing.
+                    SampleTotal += Math.Abs((long)*aPtr);
 
                     CArr++;
                     if (CArr >= SampleTarget)
@@ -431,7 +425,7 @@ namespace Weldania.Video.Subtitles
 
                 for (int i = 0; i < len; i++, aPtr++)
                 {
-                    SampleTotal += Math.Abs(*aPtr);
+                    SampleTotal += Math.Abs((long)*aPtr);
                     CArr++;
                     if (CArr >= SampleTarget)
                     {
@@ -459,8 +453,8 @@ namespace Weldania.Video.Subtitles
                     short val = 0;
                     for (int* start = (int*)b; start < End; start++)
                     {
-                        // As with 24 bits, the short cast keeps only the low 16 bits.
-                        val = (short)*start;
+                        // As with 24 bits, the top 16 bits.
+                        val = (short)(*start >> 16);
                         pcm.Add(val);
                     }
                 }
@@ -471,8 +465,7 @@ namespace Weldania.Video.Subtitles
                     int val = 0;
                     for (int* start = (int*)b; start < End; start += 2)
                     {
-                        // Two large 32-bit values can wrap the int sum before the halving.
-                        val = start[0] + start[1];
+                        val = (start[0] >> 16) + (start[1] >> 16);
                         pcm.Add((short)(val >> 1));
                     }
                 }
@@ -486,7 +479,7 @@ namespace Weldania.Video.Subtitles
                         val = 0;
                         for (int i = 0; i < channels; i++)
                         {
-                            val += start[i];
+                            val += start[i] >> 16;
                         }
                         pcm.Add((short)((val * mod)>>10));
 
@@ -500,8 +493,7 @@ namespace Weldania.Video.Subtitles
     }
 
     /// <summary>
-    /// The 8-bit variant. Bytes are read as unsigned 0..255, so silence at the usual 128 midpoint
-    /// still counts as loud, about half of full scale.
+    /// The 8-bit variant. Bytes are unsigned 0..255 with silence at 128, so each is centred on 128.
     /// </summary>
     public class AudioSampleingU8
     {
@@ -529,13 +521,12 @@ namespace Weldania.Video.Subtitles
 
                 for (int i = 0; i < len; i++, aPtr++)
                 {
-                    // Math.Abs has no effect here because a byte is never negative.
-                    SampleTotal += Math.Abs((int)*aPtr);
+                    SampleTotal += Math.Abs(*aPtr - 128);
 
                     CArr++;
                     if (CArr >= SampleTarget)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * 255));
+                        samples.Add((float)SampleTotal / (SampleTarget * 128));
                         CArr = 0;
                         SampleTotal = 0;
                         SampleCount++;
@@ -547,7 +538,7 @@ namespace Weldania.Video.Subtitles
                 {
                     for (int i = SampleCount; i < samplingRate; i++)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * 255));
+                        samples.Add((float)SampleTotal / (SampleTarget * 128));
                     }
                 }
 
@@ -569,11 +560,11 @@ namespace Weldania.Video.Subtitles
 
                 for (int i = 0; i < len; i++, aPtr++)
                 {
-                    SampleTotal += Math.Abs((int)*aPtr);
+                    SampleTotal += Math.Abs(*aPtr - 128);
                     CArr++;
                     if (CArr >= SampleTarget)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * 255));
+                        samples.Add((float)SampleTotal / (SampleTarget * 128));
                         CArr = 0;
                         SampleTotal = 0;
                         SampleCount++;
@@ -585,7 +576,7 @@ namespace Weldania.Video.Subtitles
                 {
                     for (int i = SampleCount; i < samplingRate; i++)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * 255));
+                        samples.Add((float)SampleTotal / (SampleTarget * 128));
                     }
                 }
 
@@ -597,9 +588,8 @@ namespace Weldania.Video.Subtitles
                     short val = 0;
                     for (byte* start = (byte*)b; start < End; start++)
                     {
-                        // The raw byte value 0..255 is copied as-is into the 16-bit list, with no
-                        // recentring or scaling.
-                        val = *start;
+                        // Centred on 128 and scaled to 16 bits.
+                        val = (short)((*start - 128) << 8);
                         pcm.Add(val);
                     }
                 }
@@ -610,7 +600,7 @@ namespace Weldania.Video.Subtitles
                     int val = 0;
                     for (byte* start = (byte*)b; start < End; start += 2)
                     {
-                        val = start[0] + start[1];
+                        val = ((start[0] - 128) << 8) + ((start[1] - 128) << 8);
                         pcm.Add((short)(val >> 1));
                     }
                 }
@@ -624,7 +614,7 @@ namespace Weldania.Video.Subtitles
                         val = 0;
                         for (int i = 0; i < channels; i++)
                         {
-                            val += start[i];
+                            val += (start[i] - 128) << 8;
                         }
                         pcm.Add((short)((val * mod)>>10));
 

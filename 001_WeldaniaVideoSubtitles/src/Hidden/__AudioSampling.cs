@@ -25,7 +25,7 @@ namespace Weldania.Video.Subtitles.Hidden
 
 
             int CArr = 0;
-            int SampleTotal = 0;
+            long SampleTotal = 0;
 
             // For example, 44100 Hz stereo at samplingRate 10 gives 8820 values per entry; a zero
             // result leads to division by zero below.
@@ -47,7 +47,7 @@ namespace Weldania.Video.Subtitles.Hidden
                     CArr++;
                     if (CArr >= SampleTarget)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                         CArr = 0;
                         SampleTotal = 0;
                         SampleCount++;
@@ -61,7 +61,7 @@ namespace Weldania.Video.Subtitles.Hidden
                     // by the full window size.
                     for (int i=SampleCount; i<samplingRate; i++)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                     }
                 }
 
@@ -78,7 +78,7 @@ namespace Weldania.Video.Subtitles.Hidden
             {
                 int len = (int)buff.Length;
                 int CArr = 0;
-                int SampleTotal = 0;
+                long SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
                 int SampleCount = 0;
                 short* aPtr = (short*)b;
@@ -90,7 +90,7 @@ namespace Weldania.Video.Subtitles.Hidden
                     CArr++;
                     if (CArr >= SampleTarget)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                         CArr = 0;
                         SampleTotal = 0;
                         SampleCount++;
@@ -102,7 +102,7 @@ namespace Weldania.Video.Subtitles.Hidden
                 {
                     for (int i = SampleCount; i < samplingRate; i++)
                     {
-                        samples.Add((float)SampleTotal / (SampleTarget * short.MaxValue));
+                        samples.Add((float)SampleTotal / ((float)SampleTarget * short.MaxValue));
                     }
                 }
 
