@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Weldania.Video.Subtitles;
 using Weldania.Video.Subtitles.Hidden;
 using Xunit;
@@ -13,18 +14,10 @@ public class AudioTests
         var stream = new MemoryStream();
         foreach (short v in values)
         {
-            int wide = v << (bits - 16 > 0 ? bits - 16 : 0);
             if (bits == 8) stream.WriteByte((byte)((v >> 8) + 128));
-            else stream.Write(BitConverter.GetBytes(wide), 0, bits / 8);
+            else stream.Write(BitConverter.GetBytes(v << (bits - 16)), 0, bits / 8);
         }
         return stream.ToArray();
-    }
-
-    static short[] Repeat(short value, int count)
-    {
-        var values = new short[count];
-        for (int i = 0; i < count; i++) values[i] = value;
-        return values;
     }
 
     public static TheoryData<Type, int> Formats = new TheoryData<Type, int>
@@ -43,10 +36,8 @@ public class AudioTests
     public void LoudnessIsOneMeanPerWindowPaddedToSamplingRate(Type type, int bits)
     {
         dynamic sampler = Activator.CreateInstance(type);
-        var values = new List<short>(Repeat(16384, 76800));
-        values.AddRange(Repeat(short.MinValue, 76800));
-        values.AddRange(Repeat(16384, 38400));
-        byte[] buff = Encode(bits, values);
+        byte[] buff = Encode(bits, Enumerable.Repeat((short)16384, 76800)
+            .Concat(Enumerable.Repeat(short.MinValue, 76800)).Concat(Enumerable.Repeat((short)16384, 38400)));
 
         var samples = new List<float>();
         var withPcm = new List<float>();
