@@ -7,9 +7,11 @@ public class SettingTests
     [Fact]
     public void ProtoBufRoundTripsSetFields()
     {
-        var setting = new SubtitleRenderSetting { FontName = "Sans", FontSize = 33, FontColor = Color.Red.ToArgb(), HSafeMargin = 0.2, Width = 640 };
+        var setting = new SubtitleRenderSetting { FontName = "Sans", FontSize = 33, FontColor = Color.Red.ToArgb(), HSafeMargin = 0.2, Width = 640, BorderThickness = 0, VSafeMargin = 0 };
         var back = ProtoBufHelper.DeSerialize<SubtitleRenderSetting>(ProtoBufHelper.Serialize(setting));
         Assert.Equal(("Sans", 33f, Color.Red.ToArgb(), 0.2, 640d), (back.FontName, back.FontSize, back.FontColor, back.HSafeMargin, back.Width));
+        // Zero is a value the user set, not an absent field.
+        Assert.Equal((0f, 0d), (back.BorderThickness, back.VSafeMargin));
     }
 
     [Fact]

@@ -11,9 +11,10 @@ namespace MelroRio.Helper.Common.Controls
     {
         /// <summary>
         /// The ProtoMember numbers 1 to 11 identify each field in the stored bytes. Changing or
-        /// reusing a number stops previously saved settings from reading back correctly.
+        /// reusing a number stops previously saved settings from reading back correctly. Members
+        /// with a non-zero default are always written, so a zero the user sets reads back as zero.
         /// </summary>
-        [ProtoMember(1)]
+        [ProtoMember(1, IsRequired = true)]
         public float FontSize { get; set; }
 
         [ProtoMember(2)]
@@ -29,43 +30,43 @@ namespace MelroRio.Helper.Common.Controls
         /// Colours are stored as ARGB ints from Color.ToArgb, and Color.FromArgb turns them back
         /// into colours.
         /// </summary>
-        [ProtoMember(4)]
+        [ProtoMember(4, IsRequired = true)]
         public int FontColor { get; set; }
 
         /// <summary>
         /// 水平安全边距(0,1)
         /// </summary>
-        [ProtoMember(5)]
+        [ProtoMember(5, IsRequired = true)]
         public double HSafeMargin { get; set; }
 
         /// <summary>
         /// 垂直方向安全边距(0,1)
         /// </summary>
-        [ProtoMember(6)]
+        [ProtoMember(6, IsRequired = true)]
         public double VSafeMargin { get; set; }
 
         /// <summary>
         /// 主要指字体边框的厚度
         /// </summary>
-        [ProtoMember(7)]
+        [ProtoMember(7, IsRequired = true)]
         public float BorderThickness { get; set; }
 
         /// <summary>
         /// 描边颜色
         /// </summary>
-        [ProtoMember(8)]
+        [ProtoMember(8, IsRequired = true)]
         public int BorderColor { get; set; }
 
         /// <summary>
         /// 垂直方向字幕高度比例(0,1)
         /// </summary>
-        [ProtoMember(9)]
+        [ProtoMember(9, IsRequired = true)]
         public double VSubtitleHeight { get; set; }
 
         /// <summary>
         /// 水平宽度比例(0,1)
         /// </summary>
-        [ProtoMember(10)]
+        [ProtoMember(10, IsRequired = true)]
         public double HSubtitleWidth { get; set; }
 
         [ProtoMember(11)]

@@ -29,11 +29,14 @@ namespace MelroRio.Controls
                         // With a width or height under 2, this rectangle has zero or negative
                         // size.
                         g.FillRectangle(bgBrush, new Rectangle(1, 1, (int)this.Width - 2, (int)this.Height - 2));
-                        StringFormat sf = new StringFormat();
-                        sf.Alignment = StringAlignment.Center;
-                        sf.LineAlignment = StringAlignment.Center;
-                        // The text is centred both ways across the full bounds, frame included.
-                        g.DrawString(this.Text, new Font("Microsoft YaHei", 10), textBrush, new RectangleF(0, 0, (float)this.Width, (float)this.Height), sf);
+                        using (StringFormat sf = new StringFormat())
+                        using (var font = new Font("Microsoft YaHei", 10))
+                        {
+                            sf.Alignment = StringAlignment.Center;
+                            sf.LineAlignment = StringAlignment.Center;
+                            // The text is centred both ways across the full bounds, frame included.
+                            g.DrawString(this.Text, font, textBrush, new RectangleF(0, 0, (float)this.Width, (float)this.Height), sf);
+                        }
                     }
                 }
             }
