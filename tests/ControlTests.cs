@@ -28,7 +28,7 @@ public class ControlTests
     class DraggedBar : CCProgressBar
     {
         public void Down(int x) => OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, 2, 0));
-        public void Move(int x) => OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, 2, 0));
+        public void MoveTo(int x) => OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, 2, 0));
         public void Up(int x) => OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, 2, 0));
     }
 
@@ -38,11 +38,11 @@ public class ControlTests
         var bar = new DraggedBar { Width = 100 };
         var reported = new List<double>();
         bar.OnValueChange = reported.Add;
-        bar.Move(30);
+        bar.MoveTo(30);
         bar.Down(25);
-        bar.Move(150);
+        bar.MoveTo(150);
         bar.Up(150);
-        bar.Move(50);
+        bar.MoveTo(50);
         Assert.Equal(new[] { 0.25, 1 }, reported);
         Assert.Equal(1, bar.Value);
 
