@@ -21,11 +21,11 @@ namespace MelroRio.Controls
             var border = Color.FromArgb(-14779956);
             using (var bgBrush = new SolidBrush(back))
             {
-                using (var boarderBrush = new SolidBrush(border))
+                using (var borderBrush = new SolidBrush(border))
                 {
                     using (var textBrush = new SolidBrush(Color.White))
                     {
-                        g.FillRectangle(boarderBrush, new Rectangle(0, 0, (int)this.Width, (int)this.Height));
+                        g.FillRectangle(borderBrush, new Rectangle(0, 0, (int)this.Width, (int)this.Height));
                         // With a width or height under 2, this rectangle has zero or negative
                         // size.
                         g.FillRectangle(bgBrush, new Rectangle(1, 1, (int)this.Width - 2, (int)this.Height - 2));
