@@ -87,7 +87,7 @@ namespace Weldania.Video.Subtitles
 
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int SampleCount = 0;
                 short* aPtr = (short*)b;
                 // Turns the byte count into a sample count; sampleSize is in bits and must match
@@ -135,7 +135,7 @@ namespace Weldania.Video.Subtitles
         {
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int CArr = 0;
                 long SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
@@ -240,7 +240,7 @@ namespace Weldania.Video.Subtitles
 
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int SampleCount = 0;
                 Int24* aPtr = (Int24*)b;
                 len = (len * 8) / sampleSize;
@@ -278,7 +278,7 @@ namespace Weldania.Video.Subtitles
         {
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int CArr = 0;
                 long SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
@@ -378,7 +378,7 @@ namespace Weldania.Video.Subtitles
 
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int SampleCount = 0;
                 int* aPtr = (int*)b;
                 len = (len * 8) / sampleSize;
@@ -415,7 +415,7 @@ namespace Weldania.Video.Subtitles
         {
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int CArr = 0;
                 long SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
@@ -514,9 +514,9 @@ namespace Weldania.Video.Subtitles
 
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int SampleCount = 0;
-                byte* aPtr = (byte*)b;
+                byte* aPtr = b;
                 len = (len * 8) / sampleSize;
 
                 for (int i = 0; i < len; i++, aPtr++)
@@ -550,12 +550,12 @@ namespace Weldania.Video.Subtitles
         {
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int CArr = 0;
                 int SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
                 int SampleCount = 0;
-                byte* aPtr = (byte*)b;
+                byte* aPtr = b;
                 len = (len * 8) / sampleSize;
 
                 for (int i = 0; i < len; i++, aPtr++)
@@ -582,11 +582,11 @@ namespace Weldania.Video.Subtitles
 
                 if (pcm == null) return;
 
-                byte* End = (byte*)(b + buff.Length);
+                byte* End = b + buff.Length;
                 if (channels == 1)
                 {
                     short val = 0;
-                    for (byte* start = (byte*)b; start < End; start++)
+                    for (byte* start = b; start < End; start++)
                     {
                         // Centred on 128 and scaled to 16 bits.
                         val = (short)((*start - 128) << 8);
@@ -598,7 +598,7 @@ namespace Weldania.Video.Subtitles
                     //Basic Stereo with in the middle pan.
                     End--;
                     int val = 0;
-                    for (byte* start = (byte*)b; start < End; start += 2)
+                    for (byte* start = b; start < End; start += 2)
                     {
                         val = ((start[0] - 128) << 8) + ((start[1] - 128) << 8);
                         pcm.Add((short)(val >> 1));
@@ -609,7 +609,7 @@ namespace Weldania.Video.Subtitles
                     int val = 0;
                     End = End - channels + 1;
                     int mod = 1024 / channels;
-                    for (byte* start = (byte*)b; start < End; start += channels)
+                    for (byte* start = b; start < End; start += channels)
                     {
                         val = 0;
                         for (int i = 0; i < channels; i++)

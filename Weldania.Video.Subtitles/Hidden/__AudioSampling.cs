@@ -33,7 +33,7 @@ namespace Weldania.Video.Subtitles.Hidden
 
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int SampleCount = 0;
                 short* aPtr = (short*)b;
                 // sampleSize is in bits and must be 16 to match the short pointer, or the loop
@@ -76,7 +76,7 @@ namespace Weldania.Video.Subtitles.Hidden
         {
             fixed (byte* b = buff)
             {
-                int len = (int)buff.Length;
+                int len = buff.Length;
                 int CArr = 0;
                 long SampleTotal = 0;
                 int SampleTarget = (sampleRate * channels) / samplingRate; //The number of samples in each sampling.
