@@ -83,8 +83,7 @@ namespace MelroRio.Helper.Common.Controls
             // padding is left unchanged.
             dataStr = dataStr.Replace("$", "/");
             dataStr = dataStr.Replace("#", "+");
-            byte[] data = Convert.FromBase64String(dataStr);
-            return data;
+            return Convert.FromBase64String(dataStr);
         }
 
         /// <summary>

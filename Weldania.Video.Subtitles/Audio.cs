@@ -172,11 +172,9 @@ namespace Weldania.Video.Subtitles
                 short* End = (short*)(b + buff.Length);
                 if (channels == 1)
                 {
-                    short val = 0;
                     for (short* start = (short*)b; start < End; start++)
                     {
-                        val = *start;
-                        pcm.Add(val);
+                        pcm.Add(*start);
                     }
                 } else if (channels == 2)
                 {
@@ -313,12 +311,10 @@ namespace Weldania.Video.Subtitles
                 Int24* End = (Int24*)(b + buff.Length);
                 if (channels == 1)
                 {
-                    short val = 0;
                     for (Int24* start = (Int24*)b; start < End; start++)
                     {
                         // The top 16 bits of the 24-bit value.
-                        val = (short)(start->GetVal() >> 8);
-                        pcm.Add(val);
+                        pcm.Add((short)(start->GetVal() >> 8));
                     }
                 }
                 else if (channels == 2)
@@ -450,12 +446,10 @@ namespace Weldania.Video.Subtitles
                 int* End = (int*)(b + buff.Length);
                 if (channels == 1)
                 {
-                    short val = 0;
                     for (int* start = (int*)b; start < End; start++)
                     {
                         // As with 24 bits, the top 16 bits.
-                        val = (short)(*start >> 16);
-                        pcm.Add(val);
+                        pcm.Add((short)(*start >> 16));
                     }
                 }
                 else if (channels == 2)
@@ -585,12 +579,10 @@ namespace Weldania.Video.Subtitles
                 byte* End = b + buff.Length;
                 if (channels == 1)
                 {
-                    short val = 0;
                     for (byte* start = b; start < End; start++)
                     {
                         // Centred on 128 and scaled to 16 bits.
-                        val = (short)((*start - 128) << 8);
-                        pcm.Add(val);
+                        pcm.Add((short)((*start - 128) << 8));
                     }
                 }
                 else if (channels == 2)

@@ -111,11 +111,9 @@ namespace Weldania.Video.Subtitles.Hidden
                 short* End = (short*)(b + buff.Length);
                 if (channels == 1)
                 {
-                    short val = 0;
                     for (short* start = (short*)b; start < End; start++)
                     {
-                        val = *start;
-                        pcm.Add(val);
+                        pcm.Add(*start);
                     }
                 } else if (channels == 2)
                 {
